@@ -420,6 +420,7 @@ namespace CPS_NoneDisplay.Data
                     dat.dataSysInfor.Sql = currentClass.dataSysInfor.Sql;
                     dat.dataSysInfor.Jmp = currentClass.dataSysInfor.Jmp;
                     dat.dataSysInfor.StandByLed = currentClass.dataSysInfor.StandByLed;
+                    dat.dataSysInfor.Testjump = currentClass.dataSysInfor.Testjump;
                     dat.dataSysInfor.Pd = currentClass.dataSysInfor.Pd;
                     dat.dataSysInfor.Voice = currentClass.dataSysInfor.Voice;
                     dat.dataSysInfor.ToT = currentClass.dataSysInfor.ToT;
