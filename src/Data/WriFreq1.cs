@@ -202,6 +202,7 @@ namespace CPS_NoneDisplay.Data
                         // 3 读写
                         if (opDir == WRIFREQ_DIR.DIR_READ)
                         {
+                            state = STATE.STATE_NEW_READ1;
                             if (new_readInfo1() == true)
                             {
                                 return RESULT_STATE.SUCCESS;
@@ -213,6 +214,7 @@ namespace CPS_NoneDisplay.Data
                         }
                         else
                         {
+                            state = STATE.STATE_NEW_WRITE1;
                             if (new_writeInfo1() == true)
                             {
                                 return RESULT_STATE.SUCCESS;
@@ -552,6 +554,7 @@ namespace CPS_NoneDisplay.Data
                             {
                                 if (opDir == WRIFREQ_DIR.DIR_READ)
                                 {
+                                    explainFreqBand(bufForReceiveData);
                                     WriFreq.Composition_Package(checkkey_read);
                                     sp.Write(WriFreq.send_data_package, 0, checkkey_read.Length + 1);
                                 }
