@@ -73,6 +73,7 @@ namespace CPS_NoneDisplay
                 MessageBox.Show("The file could not be read.");
             }
             grid.SelectedObject = data.dataRadioInfo;
+            grid.Refresh();
         }
 
         void SaveFile(object sender, EventArgs e)
