@@ -88,7 +88,7 @@ namespace CPS_NoneDisplay.Tests
             File.WriteAllText(path, File.ReadAllText(path).Replace("<AT>", "<XX>").Replace("</AT>", "</XX>"));
             DataApplication dat = new DataApplication();
 
-            Assert.True(new FileTools().read(path, dat));
+            Assert.False(new FileTools().read(path, dat));
 
             Assert.Equal("", dat.dataRadioInfo.SerialNumber);
             Assert.Equal(5, dat.dataSysInfor.Sql);

@@ -273,14 +273,13 @@ namespace CPS_NoneDisplay.Data
             // reads without error, so a bad file leaves the current data untouched. Building it
             // still advances the shared channel counter.
             DataApplication currentClass = new DataApplication();
+            XmlReader xRea = null;
 
             try
             {
                 Int32 currentFlag = 0;
-                XmlReader xRea = null;
                 bool mark = false;
-                // This reader is not closed if parsing throws; the outer catch returns false
-                // without closing it.
+                // If parsing throws, the outer catch closes this reader.
                 xRea = XmlReader.Create(path);
 
                 while (xRea.Read())
@@ -387,8 +386,8 @@ namespace CPS_NoneDisplay.Data
                 }
 
                 xRea.Close();
-                // Without the root signature element a well-formed XML file changes nothing, yet
-                // read still returns true.
+                // Without the root signature element a well-formed XML file changes nothing, and
+                // read returns false.
                 if (mark)
                 {
                     dat.dataRadioInfo.Model = currentClass.dataRadioInfo.Model;
@@ -443,11 +442,15 @@ namespace CPS_NoneDisplay.Data
                     dat.dataSysInfor.PF3Long = currentClass.dataSysInfor.PF3Long;
                 }
 
-                return true;
+                return mark;
             }
             catch
             {
                 // Any parse, index or IO failure ends here, leaving the target unchanged.
+                if (xRea != null)
+                {
+                    xRea.Close();
+                }
                 return false;
             }
         }
