@@ -1,4 +1,8 @@
 using System;
+using System.IO.Ports;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using CPS_NoneDisplay.Data;
 using RadioStandIn;
 using Xunit;
@@ -29,10 +33,48 @@ namespace CPS_NoneDisplay.Tests
             }
         }
 
-        [Fact]
-        public void WriteThenReadReturnsWhatWasWritten()
+        // 只应答握手的对讲机: 应答分两次发出, 中间停 5 ms, 之后不再应答
+        static RESULT_STATE HandshakeOnly(bool echo, string model)
         {
-            Radio radio = new Radio { Version = "V2.07" };
+            SerialPort radioEnd = new SerialPort(Environment.GetEnvironmentVariable("RADIO_PORT"));
+            MySerialPort sp = new MySerialPort();
+            try
+            {
+                radioEnd.ReadTimeout = 5000;
+                radioEnd.Open();
+                sp.PortName = "/dev/ttyUSB9";
+                sp.Open();
+                WriFreq1 wf = new WriFreq1(sp, new DataRadioInfo(), WRIFREQ_DIR.DIR_READ);
+                Task<RESULT_STATE> run = Task.Run(() => wf.DoIt1());
+                byte[] cmd = new byte[12];
+                for (int n = 0; n < cmd.Length; )
+                {
+                    n += radioEnd.Read(cmd, n, cmd.Length - n);
+                }
+                byte[] answer = Encoding.ASCII.GetBytes("$\x0E\x01" + model + "\x02V3.10");
+                if (echo)
+                {
+                    radioEnd.Write(cmd, 0, cmd.Length);
+                }
+                radioEnd.Write(answer, 0, 4);
+                Thread.Sleep(5);
+                radioEnd.Write(answer, 4, answer.Length - 4);
+                Assert.True(run.Wait(5000), "DoIt1 did not return");
+                return run.Result;
+            }
+            finally
+            {
+                sp.Close();
+                radioEnd.Close();
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void WriteThenReadReturnsWhatWasWritten(bool echo)
+        {
+            Radio radio = new Radio { Version = "V2.07", Echo = echo };
             DataRadioInfo info = new DataRadioInfo { SerialNumber = "SN0000000042", Embeddedinformation = "hello radio", JmpFreq = 1, FrequencyBand = 2 };
             DataRadioInfo read;
 
@@ -55,6 +97,18 @@ namespace CPS_NoneDisplay.Tests
         {
             DataRadioInfo read;
             Assert.Equal(RESULT_STATE.ILLEAGE_MODEL, Transfer(new Radio { Model = "B02-PMX" }, new DataRadioInfo(), WRIFREQ_DIR.DIR_READ, out read));
+        }
+
+        [Fact]
+        public void EchoedHandshakeWhoseAnswerArrivesInPiecesIsStillChecked()
+        {
+            Assert.Equal(RESULT_STATE.ILLEAGE_MODEL, HandshakeOnly(true, "B02-PMX"));
+        }
+
+        [Fact]
+        public void RadioThatNeverAnswersTheKeyEndsInFail()
+        {
+            Assert.Equal(RESULT_STATE.FAIL, HandshakeOnly(false, "A01-PMW"));
         }
     }
 }

@@ -239,6 +239,11 @@ namespace CPS_NoneDisplay.Data
             {
                 return RESULT_STATE.ILLEGAL_DATA;
             }
+            finally
+            {
+                // 传输结束, 停止超时定时器
+                timer.Stop();
+            }
         }
 
         /// <summary>
@@ -297,14 +302,16 @@ namespace CPS_NoneDisplay.Data
 
                                     // From here on, every reply offset is shifted by the length of
                                     // the command just sent, because that command comes back
-                                    // first.
-                                    read_cmd_total_len = this.read_cmd.Length;
-                                    read_checkkey_cmd_len = this.checkkey_read.Length;
-                                    read_finish_cmd_len = this.read_finish_cmd.Length;
+                                    // first. The NEW states that follow send each command
+                                    // packaged, with its check byte, so the echo is one byte
+                                    // longer than the bare command.
+                                    read_cmd_total_len = this.read_cmd.Length + 1;
+                                    read_checkkey_cmd_len = this.checkkey_read.Length + 1;
+                                    read_finish_cmd_len = this.read_finish_cmd.Length + 1;
 
-                                    write_cmd_total_len = this.dat2.Length;
-                                    write_checkkey_cmd_len = this.checkkey_write.Length;
-                                    write_finish_cmd_len = this.write_finish_cmd.Length;
+                                    write_cmd_total_len = this.dat2.Length + 1;
+                                    write_checkkey_cmd_len = this.checkkey_write.Length + 1;
+                                    write_finish_cmd_len = this.write_finish_cmd.Length + 1;
 
 
                                     single_comport = true;
@@ -319,6 +326,13 @@ namespace CPS_NoneDisplay.Data
                             }
                             else if (sp.BytesToRead >= 16)
                             {
+                                // 两串口模式时, 回显之后的应答可能还没收完: 稍等, 收齐28字节的
+                                // 留给上面的分支, 不把半条应答读走
+                                Thread.Sleep(50);
+                                if (sp.BytesToRead >= 28)
+                                {
+                                    break;
+                                }
                                 sp.Read(bufForReceiveData, 0, sp.BytesToRead);
 
                                 if ((bufForReceiveData[0] == 0x24)
@@ -431,9 +445,9 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_OLD_HANDSHAKE4:
                             System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
                             byte[] pIn1 = new byte[6];
-                            for (int i = (this.handshake_cmd_len + 3); i < 9; i++)
+                            for (int i = (this.handshake_cmd_len + 3); i < (this.handshake_cmd_len + 9); i++)
                             {
-                                pIn1[i - 3] = bufForReceiveData[i + 8];
+                                pIn1[i - (this.handshake_cmd_len + 3)] = bufForReceiveData[i + 8];
                             }
                             explainRadioVersion(pIn1);
                             if (this.radioinfo1 == 1)
@@ -477,8 +491,8 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     setRadioInfo2(bufForReceiveData,appData);
                                     // A write is refused when the band in the radio's reply at
-                                    // byte 10 differs from the band the caller wants to write.
-                                    // This check runs only in the password branch.
+                                    // byte 10 after the echo differs from the band the caller
+                                    // wants to write. This check runs only in the password branch.
                                     if (FreqBand == 1)
                                     {
                                         return RESULT_STATE.ILLEAGE_FREDBAND;
@@ -539,12 +553,11 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_NEW_HANDSHAKE4:
                             System.Text.ASCIIEncoding asc1 = new System.Text.ASCIIEncoding();
                             byte[] pIn3 = new byte[6];
-                            // The version bytes come from reply index i + 8. With a non-zero echo
-                            // length, the start index is already 8 or more, so no version bytes
-                            // are copied.
-                            for (int i = (this.handshake_cmd_len + 3); i < 8; i++)
+                            // The 5 version bytes come from reply index i + 8, that is 11 to 15
+                            // after the echo.
+                            for (int i = (this.handshake_cmd_len + 3); i < (this.handshake_cmd_len + 8); i++)
                             {
-                                pIn3[i - 3] = bufForReceiveData[i + 8];
+                                pIn3[i - (this.handshake_cmd_len + 3)] = bufForReceiveData[i + 8];
                             }
                             explainRadioVersion(pIn3);
                             // DoIt1 always sets radioinfo1 to 1, so from DoIt1 this branch runs
@@ -611,13 +624,13 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_NEW_HANDSHAKE5:
                             {
-                                // The frame start 0x24 is taken alone with ReadByte, which blocks
-                                // until a byte arrives. After that, the rest of the reply is read.
-                                // The ack test at index 3 + length is therefore measured from
-                                // after the 0x24.
+                                // The frame start 0x24 is taken alone with ReadByte once a byte
+                                // has arrived, so the timer can still end the wait. After that,
+                                // the rest of the reply is read. The ack test at index 3 + length
+                                // is therefore measured from after the 0x24.
                                 if (checkError3 == 0)//三路数据接收
                                 {
-                                    if(sp.ReadByte() == 0x24)
+                                    if((sp.BytesToRead > 0) && (sp.ReadByte() == 0x24))
                                         checkError3 = 1;
                                 }
                                 else
@@ -708,7 +721,7 @@ namespace CPS_NoneDisplay.Data
                                             buf22[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
                                         explainRadioInfo(buf11, buf22);
-                                        bufForData.JmpFreq = bufForReceiveData[12];
+                                        bufForData.JmpFreq = bufForReceiveData[12 + read_cmd_total_len];
                                     }
                                     if (eepAddr1 == 1008)
                                     {
@@ -828,10 +841,8 @@ namespace CPS_NoneDisplay.Data
                                             buf22[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
                                         explainRadioInfo(buf11, buf22);
-                                        // Index 12 is used without the echo offset, so it matches
-                                        // the row's data only in the no-echo layout. In that
-                                        // layout, index 12 is the sixth byte of row 1000.
-                                        bufForData.JmpFreq = bufForReceiveData[12];
+                                        // The hopping flag is the sixth byte of row 1000.
+                                        bufForData.JmpFreq = bufForReceiveData[12 + read_cmd_total_len];
                                     }
                                     if (eepAddr1 == 1008)
                                     {
@@ -1250,9 +1261,9 @@ namespace CPS_NoneDisplay.Data
         /// </summary>
         void explainFreqBand(byte[] data)
         {
-            if (data[10] >= 0 && data[10] < 4)
+            if (data[handshake_cmd_len + 10] >= 0 && data[handshake_cmd_len + 10] < 4)
             {
-                bufForData.FrequencyBand = data[10];
+                bufForData.FrequencyBand = data[handshake_cmd_len + 10];
             }
         }
 
@@ -1416,7 +1427,7 @@ namespace CPS_NoneDisplay.Data
         /// </summary>
         void setRadioInfo2(byte[] buffer, DataRadioInfo data)
         {
-            if (buffer[10] != (byte)(data.FrequencyBand))
+            if (buffer[handshake_cmd_len + 10] != (byte)(data.FrequencyBand))
             {
                 FreqBand = 1;
             }
@@ -1479,11 +1490,11 @@ namespace CPS_NoneDisplay.Data
                         // pIdx is static, so the scan position is shared by every instance.
                         // handShake resets it to 0 at the start of each run. Once every listed
                         // port has been tried, the transfer stops.
-                        if (pIdx < strAry.Length)
+                        while ((pIdx < strAry.Length) && flagRetry)
                         {
-                            // If the next port fails to open, the state stays in HANDSHAKE2 and
-                            // flagRetry stays true. That makes the handshake loop spin without
-                            // sending.
+                            // A port that fails to open is passed over, and the next one is
+                            // tried at once. flagRetry stays true until one opens, so the
+                            // handshake loop waits meanwhile.
                             if (ConfigComPort(strAry[pIdx++]))
                             {
                                 timesForRetry = 5;
@@ -1491,7 +1502,7 @@ namespace CPS_NoneDisplay.Data
                                 state = STATE.STATE_HANDSHAKE1;
                             }
                         }
-                        else
+                        if (flagRetry)
                         {
                             flagTransmitting = false;
                         }

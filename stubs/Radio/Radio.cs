@@ -15,6 +15,9 @@ namespace RadioStandIn
         public string Version = "V1.00";
         public int Band = 0;
         public string Key = "XY@16";
+        // With Echo, every frame comes back to the program before the answer, as on a
+        // one-wire cable.
+        public bool Echo = false;
         public byte[] Memory = new byte[1024];
 
         SerialPort port;
@@ -107,6 +110,7 @@ namespace RadioStandIn
                     if (f.Length == 12 && f[3] == 0x02 && Encoding.ASCII.GetString(f, 4, 7) == "CONNECT")
                     {
                         Log("<-", f, f.Length);
+                        EchoBack(f);
                         byte band = Memory[1004] < 4 ? Memory[1004] : (byte)Band;
                         byte[] answer = new byte[16];
                         answer[0] = 0x24; answer[1] = 0x0E; answer[2] = 0x01;
@@ -121,6 +125,7 @@ namespace RadioStandIn
                     f.CopyTo(packaged, 0);
                     packaged[f.Length] = check;
                     Log("<-", packaged, packaged.Length);
+                    EchoBack(packaged);
                     if (Xor(f, f.Length) != check)
                     {
                         Console.WriteLine("   check byte wrong, no answer");
@@ -172,6 +177,14 @@ namespace RadioStandIn
             else
             {
                 Console.WriteLine("   unknown command, no answer");
+            }
+        }
+
+        void EchoBack(byte[] frame)
+        {
+            if (Echo)
+            {
+                port.Write(frame, 0, frame.Length);
             }
         }
 
