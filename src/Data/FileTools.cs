@@ -125,13 +125,13 @@ namespace CPS_NoneDisplay.Data
             bool ret = false;
             // Attributes go on separate lines so the file stays readable, since every setting is
             // an attribute and not a child element.
-            XmlWriterSettings currentClass = new XmlWriterSettings();
-            currentClass.Indent = true;
-            currentClass.NewLineOnAttributes = true;
+            XmlWriterSettings settings = new XmlWriterSettings();
+            settings.Indent = true;
+            settings.NewLineOnAttributes = true;
 
             // The caller owns the stream. Closing the writer at the end may also close the stream,
             // depending on the writer settings.
-            XmlWriter xWri = XmlWriter.Create(path,currentClass); 
+            XmlWriter xWri = XmlWriter.Create(path,settings); 
 
             // Any exception during writing is swallowed and reported only as a false result. A
             // partial document may already have been flushed to the stream.
