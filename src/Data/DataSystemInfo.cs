@@ -446,31 +446,31 @@ namespace CPS_NoneDisplay.Data
             }
         }
 
-        private int flyBcakA = 0;
+        private int flyBackA = 0;
 
-        public int FlyBcakA
+        public int FlyBackA
         {
             get
             {
-                return flyBcakA;
+                return flyBackA;
             }
             set
             {
-                flyBcakA = value;
+                flyBackA = value;
             }
         }
 
-        private int flyBcakB = 0;
+        private int flyBackB = 0;
 
-        public int FlyBcakB
+        public int FlyBackB
         {
             get
             {
-                return flyBcakB;
+                return flyBackB;
             }
             set
             {
-                flyBcakB = value;
+                flyBackB = value;
             }
         }
 
@@ -506,21 +506,17 @@ namespace CPS_NoneDisplay.Data
             }
         }
 
-        /// <summary>
-        /// The private field has the plain name and the public property adds a "1" suffix; callers
-        /// must use ScanReturnType1.
-        /// </summary>
-        private int ScanReturnType = 0;
+        private int scanReturnType = 0;
 
-        public int ScanReturnType1
+        public int ScanReturnType
         {
             get
             {
-                return ScanReturnType;
+                return scanReturnType;
             }
             set
             {
-                ScanReturnType = value;
+                scanReturnType = value;
             }
         }
 
