@@ -1,9 +1,6 @@
 namespace CPS_NoneDisplay
 {
-    /// <summary>
-    /// The parameter is an int despite its name.
-    /// </summary>
-    public delegate void ChangeTextHandler(int str);
+    public delegate void ChangeTextHandler(int value);
 }
 
 namespace CPS_NoneDisplay.Data
