@@ -108,7 +108,7 @@ namespace CPS_NoneDisplay.Data
         public bool flagTransmitting = false;
         bool flagRetry = false;
         int timesForRetry = 5;
-        int FreqBand = 0;
+        int freqBandMismatch = 0;
         int jmp = 0;
         /// <summary>
         /// 区分进度条是前半段还是后半段
@@ -460,7 +460,7 @@ namespace CPS_NoneDisplay.Data
                                 else
                                 {
                                     
-                                    setRadioInfo2(bufForReceiveData,appData);
+                                    checkFreqBand(bufForReceiveData,appData);
                                     sp.Write(checkkey_write, 0, checkkey_write.Length);
                                 }
                             }
@@ -489,11 +489,11 @@ namespace CPS_NoneDisplay.Data
                                 }
                                 else
                                 {
-                                    setRadioInfo2(bufForReceiveData,appData);
+                                    checkFreqBand(bufForReceiveData,appData);
                                     // A write is refused when the band in the radio's reply at
                                     // byte 10 after the echo differs from the band the caller
                                     // wants to write. This check runs only in the password branch.
-                                    if (FreqBand == 1)
+                                    if (freqBandMismatch == 1)
                                     {
                                         return RESULT_STATE.ILLEAGE_FREDBAND;
                                     }
@@ -574,7 +574,7 @@ namespace CPS_NoneDisplay.Data
                                 else
                                 {
 
-                                    setRadioInfo2(bufForReceiveData, appData);
+                                    checkFreqBand(bufForReceiveData, appData);
                                     WriFreq.Composition_Package(checkkey_write);
                                     sp.Write(WriFreq.send_data_package, 0, checkkey_write.Length + 1);
                                 }
@@ -600,8 +600,8 @@ namespace CPS_NoneDisplay.Data
                                 }
                                 else
                                 {
-                                    setRadioInfo2(bufForReceiveData, appData);
-                                    if (FreqBand == 1)
+                                    checkFreqBand(bufForReceiveData, appData);
+                                    if (freqBandMismatch == 1)
                                     {
                                         return RESULT_STATE.ILLEAGE_FREDBAND;
                                     }
@@ -1425,11 +1425,11 @@ namespace CPS_NoneDisplay.Data
         /// <summary>
         /// Only sets the mismatch flag. Once set for this instance, it is never cleared.
         /// </summary>
-        void setRadioInfo2(byte[] buffer, DataRadioInfo data)
+        void checkFreqBand(byte[] buffer, DataRadioInfo data)
         {
             if (buffer[handshake_cmd_len + 10] != (byte)(data.FrequencyBand))
             {
-                FreqBand = 1;
+                freqBandMismatch = 1;
             }
         }
 
