@@ -259,8 +259,8 @@ namespace CPS_NoneDisplay.Data
             pIdx = 0;
 
             // 简单验证回码
-            int checkErr2 = 0;
-            int checkError3 = 0;
+            int checkkey_cmd_len = 0;
+            int frame_start_found = 0;
             while (flagTransmitting)
             {
 
@@ -517,20 +517,20 @@ namespace CPS_NoneDisplay.Data
                             //先验证回码的前３个字符
                             if (opDir == WRIFREQ_DIR.DIR_READ)
                             {
-                                checkErr2 = this.read_checkkey_cmd_len;
+                                checkkey_cmd_len = this.read_checkkey_cmd_len;
                             }
                             else
                             {
-                                checkErr2 = this.write_checkkey_cmd_len;
+                                checkkey_cmd_len = this.write_checkkey_cmd_len;
                             }
                             // The acknowledgement 0x06 is expected 3 bytes after the echoed
                             // check-key command. For example, with a 10-byte echo the reply needs
                             // 14 bytes and the ack is at index 13.
-                            if (sp.BytesToRead >= (4 + checkErr2))
+                            if (sp.BytesToRead >= (4 + checkkey_cmd_len))
                             {
                                 sp.Read(bufForReceiveData, 0, sp.BytesToRead);
                                 //验证回码的第 ５个字符
-                                if (bufForReceiveData[3 + checkErr2] == 0x06)
+                                if (bufForReceiveData[3 + checkkey_cmd_len] == 0x06)
                                 {
                                     timesForRetry = 5;
                                     this.flagRetry = false;
@@ -628,27 +628,27 @@ namespace CPS_NoneDisplay.Data
                                 // has arrived, so the timer can still end the wait. After that,
                                 // the rest of the reply is read. The ack test at index 3 + length
                                 // is therefore measured from after the 0x24.
-                                if (checkError3 == 0)//三路数据接收
+                                if (frame_start_found == 0)//三路数据接收
                                 {
                                     if((sp.BytesToRead > 0) && (sp.ReadByte() == 0x24))
-                                        checkError3 = 1;
+                                        frame_start_found = 1;
                                 }
                                 else
                                 {
-                                    checkErr2 = 0;
+                                    checkkey_cmd_len = 0;
                                     if (opDir == WRIFREQ_DIR.DIR_READ)
                                     {
-                                        checkErr2 = this.read_checkkey_cmd_len;
+                                        checkkey_cmd_len = this.read_checkkey_cmd_len;
                                     }
                                     else
                                     {
-                                        checkErr2 = this.write_checkkey_cmd_len;
+                                        checkkey_cmd_len = this.write_checkkey_cmd_len;
                                     }
-                                    if (sp.BytesToRead >= (4 + checkErr2))
+                                    if (sp.BytesToRead >= (4 + checkkey_cmd_len))
                                     {
                                         sp.Read(bufForReceiveData, 0, sp.BytesToRead);
                                         //验证回码的第 ５个字符
-                                        if (bufForReceiveData[3 + checkErr2] == 0x06)
+                                        if (bufForReceiveData[3 + checkkey_cmd_len] == 0x06)
                                         {
                                             timesForRetry = 3;
                                             this.flagRetry = false;
