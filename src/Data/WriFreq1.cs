@@ -364,16 +364,16 @@ namespace CPS_NoneDisplay.Data
                             {
                                 // The model name is read from the reply starting at echo length +
                                 // 3. If the first comparison fails, a second comparison is made
-                                // against recieve_model1. A mismatch there ends the run with
+                                // against com_model1. A mismatch there ends the run with
                                 // ILLEAGE_MODEL.
                                 int check_model_err = 0;
                                 string com_model = "A01-PMW";
-                                string recieve_model1 = "A01-PMW";
-                                int recieve_model = bufForData.Model;
+                                string com_model1 = "A01-PMW";
+                                int old_model = bufForData.Model;
                                 byte[] comp_val = System.Text.Encoding.ASCII.GetBytes(com_model);
-                                byte[] recieve_val = System.Text.Encoding.ASCII.GetBytes(recieve_model1);
+                                byte[] comp_val1 = System.Text.Encoding.ASCII.GetBytes(com_model1);
                                 int comp_size = comp_val.Length;
-                                int recieve_size = recieve_val.Length;
+                                int comp_size1 = comp_val1.Length;
                                 
                                 if (opDir == WRIFREQ_DIR.DIR_READ)
                                 {
@@ -389,9 +389,9 @@ namespace CPS_NoneDisplay.Data
                                         }
                                         if(check_model_err == 1)
                                         {
-                                            for (int i = handshake_cmd_len + 3; i < (handshake_cmd_len + 3 + recieve_size); i++)
+                                            for (int i = handshake_cmd_len + 3; i < (handshake_cmd_len + 3 + comp_size1); i++)
                                             {
-                                                if (recieve_val[i - (handshake_cmd_len + 3)] != bufForReceiveData[i])
+                                                if (comp_val1[i - (handshake_cmd_len + 3)] != bufForReceiveData[i])
                                                 {
                                                     return RESULT_STATE.ILLEAGE_MODEL;
                                                 }
@@ -400,7 +400,7 @@ namespace CPS_NoneDisplay.Data
                                     }
                                     // Writes back the Model value read above, so a read never
                                     // changes Model from the reply.
-                                    bufForData.Model = recieve_model;
+                                    bufForData.Model = old_model;
                                 }
 
                                 if (opDir == WRIFREQ_DIR.DIR_WRITE)
@@ -418,9 +418,9 @@ namespace CPS_NoneDisplay.Data
                                     }
                                     if (check_model_err == 1)
                                     {
-                                        for (int i = handshake_cmd_len + 3; i < (handshake_cmd_len + 3 + recieve_size); i++)
+                                        for (int i = handshake_cmd_len + 3; i < (handshake_cmd_len + 3 + comp_size1); i++)
                                         {
-                                            if (recieve_val[i - (handshake_cmd_len + 3)] != bufForReceiveData[i])
+                                            if (comp_val1[i - (handshake_cmd_len + 3)] != bufForReceiveData[i])
                                             {
                                                 // Unlike the read branch, a write clears
                                                 // flagTransmitting before reporting a wrong model.
