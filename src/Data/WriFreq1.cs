@@ -29,7 +29,7 @@ namespace CPS_NoneDisplay.Data
 
         byte counts = 0x00;
 
-        bool single_comport = true;
+        bool reply_has_echo = true;
         /// <summary>
         /// 区分进度条是前半段还是后半段
         /// </summary>
@@ -314,7 +314,7 @@ namespace CPS_NoneDisplay.Data
                                     write_finish_cmd_len = this.write_finish_cmd.Length + 1;
 
 
-                                    single_comport = true;
+                                    reply_has_echo = true;
                                     state = STATE.STATE_HANDSHAKE3;
                                 }
                                 else
@@ -349,7 +349,7 @@ namespace CPS_NoneDisplay.Data
                                     write_checkkey_cmd_len = 0;
                                     write_finish_cmd_len = 0;
 
-                                    single_comport = false;
+                                    reply_has_echo = false;
                                     state = STATE.STATE_HANDSHAKE3;
                                 }
                                 else
