@@ -88,10 +88,10 @@ namespace CPS_NoneDisplay.Data
                         0xFF, 
                         0xFF 
             };
-        byte[] TabelHandShake1 = { 0x50, 0x52, 0x4F, 0x47, 0x52, 0x41, 0x4D, 0x23 };
-        byte[] TabelHandShake2 = { 0x49, 0x4E, 0x46, 0x4F, 0x52, 0x41, 0x4D, 0x23 };
-        byte[] TabelHandShake3 = { 0x52, 0x02, 0xF0, 0x06 };
-        byte[] TabelEndCommucation = { 0x45, 0x4E, 0x44, 0x23 };
+        byte[] TableHandShake1 = { 0x50, 0x52, 0x4F, 0x47, 0x52, 0x41, 0x4D, 0x23 };
+        byte[] TableHandShake2 = { 0x49, 0x4E, 0x46, 0x4F, 0x52, 0x41, 0x4D, 0x23 };
+        byte[] TableHandShake3 = { 0x52, 0x02, 0xF0, 0x06 };
+        byte[] TableEndCommunication = { 0x45, 0x4E, 0x44, 0x23 };
         byte[] bufForReceiveData = new byte[0xCE];//接受缓冲区设置大小为206
         public DataRadioInfo bufForData = null;
         private DataRadioInfo appData = null;
@@ -1473,7 +1473,7 @@ namespace CPS_NoneDisplay.Data
         /// </summary>
         void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            String[] strAry = System.IO.Ports.SerialPort.GetPortNames();
+            String[] portNames = System.IO.Ports.SerialPort.GetPortNames();
             // flagRetry is set here and cleared again on the same tick unless the retries are
             // spent. A loop that reads it as true skips one pass.
             if (!flagRetry)
@@ -1490,12 +1490,12 @@ namespace CPS_NoneDisplay.Data
                         // pIdx is static, so the scan position is shared by every instance.
                         // handShake resets it to 0 at the start of each run. Once every listed
                         // port has been tried, the transfer stops.
-                        while ((pIdx < strAry.Length) && flagRetry)
+                        while ((pIdx < portNames.Length) && flagRetry)
                         {
                             // A port that fails to open is passed over, and the next one is
                             // tried at once. flagRetry stays true until one opens, so the
                             // handshake loop waits meanwhile.
-                            if (ConfigComPort(strAry[pIdx++]))
+                            if (ConfigComPort(portNames[pIdx++]))
                             {
                                 timesForRetry = 5;
                                 flagRetry = false;
