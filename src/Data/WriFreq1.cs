@@ -444,12 +444,12 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_OLD_HANDSHAKE4:
                             System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
-                            byte[] pIn1 = new byte[6];
+                            byte[] old_version_bytes = new byte[6];
                             for (int i = (this.handshake_cmd_len + 3); i < (this.handshake_cmd_len + 9); i++)
                             {
-                                pIn1[i - (this.handshake_cmd_len + 3)] = bufForReceiveData[i + 8];
+                                old_version_bytes[i - (this.handshake_cmd_len + 3)] = bufForReceiveData[i + 8];
                             }
-                            explainRadioVersion(pIn1);
+                            explainRadioVersion(old_version_bytes);
                             if (this.radioinfo1 == 1)
                             {
                                 if (opDir == WRIFREQ_DIR.DIR_READ)
@@ -471,19 +471,19 @@ namespace CPS_NoneDisplay.Data
                                 // zeros. A password longer than 6 bytes indexes past the 10-byte
                                 // array. The resulting exception reaches DoIt1 and returns
                                 // ILLEGAL_DATA.
-                                byte[] pIn2 = asc.GetBytes(FormSystemInfo.systemInfoDat.OptPwd);
+                                byte[] pwd_bytes = asc.GetBytes(FormSystemInfo.systemInfoDat.OptPwd);
 
                                 if (opDir == WRIFREQ_DIR.DIR_READ)
                                 {
                                     explainFreqBand(bufForReceiveData);
-                                    for (int i = 0; i < pIn2.Length; i++)
+                                    for (int i = 0; i < pwd_bytes.Length; i++)
                                     {
-                                        checkkey_read[i + 4] = pIn2[i];
+                                        checkkey_read[i + 4] = pwd_bytes[i];
                                     }
 
-                                    for (int i = 0; i < (6 - pIn2.Length); i++)
+                                    for (int i = 0; i < (6 - pwd_bytes.Length); i++)
                                     {
-                                        checkkey_read[pIn2.Length + i + 4] = 0x00;
+                                        checkkey_read[pwd_bytes.Length + i + 4] = 0x00;
                                     }
                                     sp.Write(checkkey_read, 0, checkkey_read.Length);
                                 }
@@ -497,13 +497,13 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         return RESULT_STATE.ILLEAGE_FREDBAND;
                                     }
-                                    for (int i = 0; i < pIn2.Length; i++)
+                                    for (int i = 0; i < pwd_bytes.Length; i++)
                                     {
-                                        checkkey_write[i + 4] = pIn2[i];
+                                        checkkey_write[i + 4] = pwd_bytes[i];
                                     }
-                                    for (int i = 0; i < (6 - pIn2.Length); i++)
+                                    for (int i = 0; i < (6 - pwd_bytes.Length); i++)
                                     {
-                                        checkkey_write[pIn2.Length + i + 4] = 0x00;
+                                        checkkey_write[pwd_bytes.Length + i + 4] = 0x00;
                                     }
                                     sp.Write(checkkey_write, 0, checkkey_write.Length);
                                 }
@@ -552,14 +552,14 @@ namespace CPS_NoneDisplay.Data
                         // sent.
                         case STATE.STATE_NEW_HANDSHAKE4:
                             System.Text.ASCIIEncoding asc1 = new System.Text.ASCIIEncoding();
-                            byte[] pIn3 = new byte[6];
+                            byte[] new_version_bytes = new byte[6];
                             // The 5 version bytes come from reply index i + 8, that is 11 to 15
                             // after the echo.
                             for (int i = (this.handshake_cmd_len + 3); i < (this.handshake_cmd_len + 8); i++)
                             {
-                                pIn3[i - (this.handshake_cmd_len + 3)] = bufForReceiveData[i + 8];
+                                new_version_bytes[i - (this.handshake_cmd_len + 3)] = bufForReceiveData[i + 8];
                             }
-                            explainRadioVersion(pIn3);
+                            explainRadioVersion(new_version_bytes);
                             // DoIt1 always sets radioinfo1 to 1, so from DoIt1 this branch runs
                             // and the password is left as it already is in checkkey_read or
                             // checkkey_write.
@@ -581,19 +581,19 @@ namespace CPS_NoneDisplay.Data
                             }
                             else
                             {
-                                byte[] pIn2 = asc1.GetBytes(FormSystemInfo.systemInfoDat.OptPwd);
+                                byte[] pwd_bytes = asc1.GetBytes(FormSystemInfo.systemInfoDat.OptPwd);
 
                                 if (opDir == WRIFREQ_DIR.DIR_READ)
                                 {
                                     explainFreqBand(bufForReceiveData);
-                                    for (int i = 0; i < pIn2.Length; i++)
+                                    for (int i = 0; i < pwd_bytes.Length; i++)
                                     {
-                                        checkkey_read[i + 4] = pIn2[i];
+                                        checkkey_read[i + 4] = pwd_bytes[i];
                                     }
 
-                                    for (int i = 0; i < (6 - pIn2.Length); i++)
+                                    for (int i = 0; i < (6 - pwd_bytes.Length); i++)
                                     {
-                                        checkkey_read[pIn2.Length + i + 4] = 0x00;
+                                        checkkey_read[pwd_bytes.Length + i + 4] = 0x00;
                                     }
                                     WriFreq.Composition_Package(checkkey_read);
                                     sp.Write(WriFreq.send_data_package, 0, checkkey_read.Length + 1);
@@ -605,13 +605,13 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         return RESULT_STATE.ILLEAGE_FREDBAND;
                                     }
-                                    for (int i = 0; i < pIn2.Length; i++)
+                                    for (int i = 0; i < pwd_bytes.Length; i++)
                                     {
-                                        checkkey_write[i + 4] = pIn2[i];
+                                        checkkey_write[i + 4] = pwd_bytes[i];
                                     }
-                                    for (int i = 0; i < (6 - pIn2.Length); i++)
+                                    for (int i = 0; i < (6 - pwd_bytes.Length); i++)
                                     {
-                                        checkkey_write[pIn2.Length + i + 4] = 0x00;
+                                        checkkey_write[pwd_bytes.Length + i + 4] = 0x00;
                                     }
                                     WriFreq.Composition_Package(checkkey_write);
                                     sp.Write(WriFreq.send_data_package, 0, checkkey_write.Length + 1);
