@@ -1199,17 +1199,17 @@ namespace CPS_NoneDisplay.Data
         {
             int count;
             string str = "";
-            byte[] ttt = new byte[16];
+            byte[] text_bytes = new byte[16];
             System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
             count = 0;
             for (; count < 8; count++)
             {
                 if (data1[count] < 0x20 || data1[count] > 0x7e)
                 {
-                    ttt[count] = 0x00;
+                    text_bytes[count] = 0x00;
                     break;
                 }
-                ttt[count] = data1[count];
+                text_bytes[count] = data1[count];
             }
             count = 8;
             for (; count < 16; count++)
@@ -1218,12 +1218,11 @@ namespace CPS_NoneDisplay.Data
                 {
                     break;
                 }
-                ttt[count] = 0x00;
-                ttt[count] = data2[count - 8];
+                text_bytes[count] = data2[count - 8];
             }
             if (count > 0)
             {
-                str = asc.GetString(ttt, 0, count);
+                str = asc.GetString(text_bytes, 0, count);
             }
             bufForData.Embeddedinformation = str;
         }
@@ -1236,21 +1235,21 @@ namespace CPS_NoneDisplay.Data
         {
             int count;
             string str = "";
-            byte[] ttt = new byte[16];
+            byte[] text_bytes = new byte[16];
             System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
             count = 0;
             for (; count < 6; count++)
             {
                 if (data[count] < 0x20 || data[count] > 0x7e)
                 {
-                    ttt[count] = 0x00;
+                    text_bytes[count] = 0x00;
                     break;
                 }
-                ttt[count] = data[count];
+                text_bytes[count] = data[count];
             }
             if (count > 0)
             {
-                str = asc.GetString(ttt, 0, count);
+                str = asc.GetString(text_bytes, 0, count);
             }
             bufForData.SoftwareVersion = str;
         }
@@ -1283,7 +1282,7 @@ namespace CPS_NoneDisplay.Data
         {
             int count;
             string str = "";
-            byte[] ttt = new byte[16];
+            byte[] text_bytes = new byte[16];
             System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
             count = 0;
             for (; count < 8; count++)
@@ -1292,7 +1291,7 @@ namespace CPS_NoneDisplay.Data
                 {
                     break;
                 }
-                ttt[count] = data1[count];
+                text_bytes[count] = data1[count];
             }
             count = 8;
             for (; count < 12; count++)
@@ -1301,12 +1300,11 @@ namespace CPS_NoneDisplay.Data
                 {
                     break;
                 }
-                ttt[count] = 0x00;
-                ttt[count] = data2[count - 8];
+                text_bytes[count] = data2[count - 8];
             }
             if (count > 0)
             {
-                str = asc.GetString(ttt, 0, count);
+                str = asc.GetString(text_bytes, 0, count);
             }
             bufForData.SerialNumber = str;
         }
@@ -1322,7 +1320,7 @@ namespace CPS_NoneDisplay.Data
             UInt32 mat;
             try
             {
-                double temp = (double)(double.Parse(freq));
+                double temp = double.Parse(freq);
 
                 mat = (UInt32)(temp * 1000000);
                 freqTemp[3] = (byte)((mat >> 24) & 0xff);
