@@ -56,7 +56,7 @@ namespace CPS_NoneDisplay.Data
         byte[] checkkey_write = { 0x24, 0x08, 0x01, 0x57, 0x58, 0x59, 0x40, 0x31, 0x36, 0x00 };
         byte[] read_finish_cmd = { 0x24, 0x05, 0x01, 0x52, 0x45, 0x4E, 0x44 };
         byte[] write_finish_cmd = { 0x24, 0x05, 0x01, 0x57, 0x45, 0x4E, 0x44 };
-        byte[] dat1 = { 0x24, 
+        byte[] write_cmd_blank = { 0x24, 
                         0x0D, 
                         0x01, 
                         0x57, 
@@ -72,7 +72,7 @@ namespace CPS_NoneDisplay.Data
                         0xFF, 
                         0xFF 
             };
-        byte[] dat2 = { 0x24, 
+        byte[] write_cmd = { 0x24, 
                         0x0D, 
                         0x01, 
                         0x57, 
@@ -309,7 +309,7 @@ namespace CPS_NoneDisplay.Data
                                     read_checkkey_cmd_len = this.checkkey_read.Length + 1;
                                     read_finish_cmd_len = this.read_finish_cmd.Length + 1;
 
-                                    write_cmd_total_len = this.dat2.Length + 1;
+                                    write_cmd_total_len = this.write_cmd.Length + 1;
                                     write_checkkey_cmd_len = this.checkkey_write.Length + 1;
                                     write_finish_cmd_len = this.write_finish_cmd.Length + 1;
 
@@ -932,8 +932,8 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_OLD_WRITE1:
                             if ((eepAddr1 >= 992) && (eepAddr1 < 1024))
                             {
-                                byte[] buf1 = setInsertData(this.appData);
-                                byte[] buf2 = setRadioInfo1(appData);
+                                byte[] insert_bytes = setInsertData(this.appData);
+                                byte[] serial_bytes = setRadioInfo1(appData);
 
                                 switch (eepAddr1)
                                 {
@@ -941,41 +941,41 @@ namespace CPS_NoneDisplay.Data
                                         int count = 0;
                                         for (; count < 8; count++)
                                         {
-                                            dat2[count + 4 + 3] = buf2[count];
+                                            write_cmd[count + 4 + 3] = serial_bytes[count];
                                         }
                                         break;
                                     case 1000:
                                         int count1 = 0;
                                         for (; count1 < 4; count1++)
                                         {
-                                            dat2[count1 + 4 + 3] = buf2[count1 + 8];
+                                            write_cmd[count1 + 4 + 3] = serial_bytes[count1 + 8];
                                         }
-                                        dat2[7 + count1] = (Byte)(this.appData.FrequencyBand);
+                                        write_cmd[7 + count1] = (Byte)(this.appData.FrequencyBand);
                                         count1++;
-                                        dat2[7 + count1] = (Byte)(this.appData.JmpFreq);
+                                        write_cmd[7 + count1] = (Byte)(this.appData.JmpFreq);
                                         break;
                                     case 1008:
                                         int count2 = 0;
                                         for (; count2 < 8; count2++)
                                         {
-                                            dat2[count2 + 4 + 3] = buf1[count2];
+                                            write_cmd[count2 + 4 + 3] = insert_bytes[count2];
                                         }
                                         break;
                                     case 1016:
                                         int count3 = 8;
                                         for (; count3 < 16; count3++)
                                         {
-                                            dat2[count3 - 8 + 4 + 3] = buf1[count3];
+                                            write_cmd[count3 - 8 + 4 + 3] = insert_bytes[count3];
                                         }
                                         break;
                                 }
 
                             }
 
-                            dat2[4] = (byte)(eepAddr1 >> 8);
-                            dat2[5] = (byte)eepAddr1;
+                            write_cmd[4] = (byte)(eepAddr1 >> 8);
+                            write_cmd[5] = (byte)eepAddr1;
 
-                            sp.Write(dat2, 0, dat2.Length);
+                            sp.Write(write_cmd, 0, write_cmd.Length);
                             state = STATE.STATE_OLD_WRITE2;
                             timesForRetry = 5;
                             flagRetry = false;
@@ -989,9 +989,9 @@ namespace CPS_NoneDisplay.Data
                                     if (eepAddr1 <= 1008)
                                     {
                                         int count = 0;
-                                        for (; count < dat1.Length; count++)
+                                        for (; count < write_cmd_blank.Length; count++)
                                         {
-                                            dat2[count] = dat1[count];
+                                            write_cmd[count] = write_cmd_blank[count];
                                         }
 
                                         eepAddr1 += 8;
@@ -1064,8 +1064,8 @@ namespace CPS_NoneDisplay.Data
                                 // Both buffers are rebuilt from appData for every row. The serial
                                 // number is 12 bytes across rows 992 and 1000. The embedded text
                                 // is 16 bytes across rows 1008 and 1016.
-                                byte[] buf1 = setInsertData(this.appData);
-                                byte[] buf2 = setRadioInfo1(appData);
+                                byte[] insert_bytes = setInsertData(this.appData);
+                                byte[] serial_bytes = setRadioInfo1(appData);
 
                                 switch (eepAddr1)
                                 {
@@ -1073,45 +1073,45 @@ namespace CPS_NoneDisplay.Data
                                         int count = 0;
                                         for (; count < 8; count++)
                                         {
-                                            dat2[count + 4 + 3] = buf2[count];
+                                            write_cmd[count + 4 + 3] = serial_bytes[count];
                                         }
                                         break;
                                     case 1000:
                                         int count1 = 0;
                                         for (; count1 < 4; count1++)
                                         {
-                                            dat2[count1 + 4 + 3] = buf2[count1 + 8];
+                                            write_cmd[count1 + 4 + 3] = serial_bytes[count1 + 8];
                                         }
                                         // Row 1000 holds 4 serial bytes, then the band, then the
                                         // hopping flag. The last two bytes keep the 0xFF fill that
-                                        // dat1 restores.
-                                        dat2[7 + count1] = (Byte)(this.appData.FrequencyBand);
+                                        // write_cmd_blank restores.
+                                        write_cmd[7 + count1] = (Byte)(this.appData.FrequencyBand);
                                         count1++;
-                                        dat2[7 + count1] = (Byte)(this.appData.JmpFreq);
+                                        write_cmd[7 + count1] = (Byte)(this.appData.JmpFreq);
                                         break;
                                     case 1008:
                                         int count2 = 0;
                                         for (; count2 < 8; count2++)
                                         {
-                                            dat2[count2 + 4 + 3] = buf1[count2];
+                                            write_cmd[count2 + 4 + 3] = insert_bytes[count2];
                                         }
                                         break;
                                     case 1016:
                                         int count3 = 8;
                                         for (; count3 < 16; count3++)
                                         {
-                                            dat2[count3 - 8 + 4 + 3] = buf1[count3];
+                                            write_cmd[count3 - 8 + 4 + 3] = insert_bytes[count3];
                                         }
                                         break;
                                 }
 
                             }
 
-                            dat2[4] = (byte)(eepAddr1 >> 8);
-                            dat2[5] = (byte)eepAddr1;
+                            write_cmd[4] = (byte)(eepAddr1 >> 8);
+                            write_cmd[5] = (byte)eepAddr1;
 
-                            WriFreq.Composition_Package(dat2);
-                            sp.Write(WriFreq.send_data_package, 0, dat2.Length + 1);
+                            WriFreq.Composition_Package(write_cmd);
+                            sp.Write(WriFreq.send_data_package, 0, write_cmd.Length + 1);
                             state = STATE.STATE_NEW_WRITE2;
                             timesForRetry = 5;
                             flagRetry = false;
@@ -1124,16 +1124,16 @@ namespace CPS_NoneDisplay.Data
                                 // not resent. The timer then ends the run.
                                 if (bufForReceiveData[3 + write_cmd_total_len] == 0x06)
                                 {
-                                    // Before the address advances, dat2 is reset from dat1, which
-                                    // is all 0xFF in the data area. That way no bytes from the
-                                    // previous row leak into the next one. Rows stop after the one
-                                    // at 1016.
+                                    // Before the address advances, write_cmd is reset from
+                                    // write_cmd_blank, which is all 0xFF in the data area. That
+                                    // way no bytes from the previous row leak into the next one.
+                                    // Rows stop after the one at 1016.
                                     if (eepAddr1 <= 1008)
                                     {
                                         int count = 0;
-                                        for (; count < dat1.Length; count++)
+                                        for (; count < write_cmd_blank.Length; count++)
                                         {
-                                            dat2[count] = dat1[count];
+                                            write_cmd[count] = write_cmd_blank[count];
                                         }
 
                                         eepAddr1 += 8;
