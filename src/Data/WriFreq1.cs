@@ -679,8 +679,8 @@ namespace CPS_NoneDisplay.Data
         {
 
 
-            byte[] buf11 = new byte[8];
-            byte[] buf22 = new byte[8];
+            byte[] first_row = new byte[8];
+            byte[] second_row = new byte[8];
 
 
             while (flagTransmitting)
@@ -710,7 +710,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf11[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            first_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
 
                                     }
@@ -718,25 +718,25 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf22[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            second_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
-                                        explainRadioInfo(buf11, buf22);
+                                        explainRadioInfo(first_row, second_row);
                                         bufForData.JmpFreq = bufForReceiveData[12 + read_cmd_total_len];
                                     }
                                     if (eepAddr1 == 1008)
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf11[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            first_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
                                     }
                                     else if (eepAddr1 == 1016)
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf22[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            second_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
-                                        explainInsertData(buf11, buf22);
+                                        explainInsertData(first_row, second_row);
                                     }
                                 }
 
@@ -796,8 +796,8 @@ namespace CPS_NoneDisplay.Data
         /// </summary>
         private bool new_readInfo1()
         {
-            byte[] buf11 = new byte[8];
-            byte[] buf22 = new byte[8];
+            byte[] first_row = new byte[8];
+            byte[] second_row = new byte[8];
             while (flagTransmitting)
             {
                 if (!flagRetry)
@@ -827,20 +827,20 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf11[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            first_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
 
                                     }
-                                    // Rows 992 and 1000 must arrive in this order. buf11, filled
+                                    // Rows 992 and 1000 must arrive in this order. first_row, filled
                                     // at 992, is combined here into the 12-character serial
                                     // number.
                                     if (eepAddr1 == 1000)
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf22[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            second_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
-                                        explainRadioInfo(buf11, buf22);
+                                        explainRadioInfo(first_row, second_row);
                                         // The hopping flag is the sixth byte of row 1000.
                                         bufForData.JmpFreq = bufForReceiveData[12 + read_cmd_total_len];
                                     }
@@ -848,16 +848,16 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf11[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            first_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
                                     }
                                     else if (eepAddr1 == 1016)
                                     {
                                         for (int i = read_cmd_total_len; i < (8 + read_cmd_total_len); i++)
                                         {
-                                            buf22[i - read_cmd_total_len] = bufForReceiveData[i + 7];
+                                            second_row[i - read_cmd_total_len] = bufForReceiveData[i + 7];
                                         }
-                                        explainInsertData(buf11, buf22);
+                                        explainInsertData(first_row, second_row);
                                     }
                                 }
 
