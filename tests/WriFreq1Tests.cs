@@ -42,6 +42,7 @@ namespace CPS_NoneDisplay.Tests
             {
                 radioEnd.ReadTimeout = 5000;
                 radioEnd.Open();
+                radioEnd.DiscardInBuffer();
                 sp.PortName = "/dev/ttyUSB9";
                 sp.Open();
                 WriFreq1 wf = new WriFreq1(sp, new DataRadioInfo(), WRIFREQ_DIR.DIR_READ);
