@@ -37,7 +37,8 @@ namespace RadioStandIn
             port = new SerialPort(portName);
             port.ReadTimeout = 100;
             port.Open();
-            // A new radio on the cable has heard nothing yet: drop what an earlier user left in the line
+            // A radio just put on the cable has heard nothing yet: drop what an earlier user of
+            // the line left in it.
             port.DiscardInBuffer();
             running = true;
             thread = new Thread(Serve);
